@@ -69,7 +69,7 @@ public class ScoreCalculator : MonoBehaviour
 
     private void CalculateEnding(Vector2 a, Vector2 b, MovementType type)
     {
-        var angle = Vector2.SignedAngle(a, b);
+        var angle = Vector2.SignedAngle(b, a);
 
         DisplayEarlyLate(angle);
         angle = Mathf.Abs(angle);

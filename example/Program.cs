@@ -23,20 +23,24 @@ public static class Program
     {
         SceneManager.scenes[0] = BuildLevel;
         SceneManager.LoadScene(0);
-        foreach (var token in input.ReadToEnd().Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+        string line;
+        while ((line = input.ReadLine()) != null)
         {
-            if (int.TryParse(token, out var frames))
+            foreach (var token in line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
             {
-                for (int i = 0; i < frames; i++) Engine.Frame();
-            }
-            else if (Enum.TryParse<KeyCode>(token, true, out var key) && Enum.IsDefined(key))
-            {
-                Engine.Frame(key);
-                Console.WriteLine($"score {score.text} | {quality.text} | {multiplier.text} | {timing.text} | health {health.value:0.000}");
-            }
-            else
-            {
-                Console.WriteLine("Not a key or a frame count: " + token);
+                if (int.TryParse(token, out var frames))
+                {
+                    for (int i = 0; i < frames; i++) Engine.Frame();
+                }
+                else if (Enum.TryParse<KeyCode>(token, true, out var key) && Enum.IsDefined(key))
+                {
+                    Engine.Frame(key);
+                    Console.WriteLine($"score {score.text} | {quality.text} | {multiplier.text} | {timing.text} | health {health.value:0.000}");
+                }
+                else
+                {
+                    Console.WriteLine("Not a key or a frame count: " + token);
+                }
             }
         }
     }

@@ -170,7 +170,7 @@ public class ScoreCalculator : MonoBehaviour
             currentMultiplier = 1;
             ApplyHit(hitMiss, target.transform);
         }
-        else if(isLast == true && type == MovementType.Straight)
+        else if(isLast == true && (type == MovementType.Straight || type == MovementType.Ending))
         {
             currentMultiplier = 1;
             ApplyHit(hitMiss, target.transform);
@@ -197,9 +197,9 @@ public class ScoreCalculator : MonoBehaviour
             }
         }
 
-        // Shots of type Straight leave the remembered turn direction unchanged, so early/late
-        // keeps referring to the last turn.
-        if (type == MovementType.Left || type == MovementType.Right)
+        // Only a turn at the last target changes the rotation, so other shots leave the remembered
+        // direction unchanged and early/late keeps referring to the last turn.
+        if (isLast == true && (type == MovementType.Left || type == MovementType.Right))
         {
             previousDirection = type;
         }

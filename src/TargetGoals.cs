@@ -20,7 +20,7 @@ public class TargetGoals : MonoBehaviour
     private void OnEnable()
     {
         InputBroadcast.onGameInput += Shoot;
-        // A holder with no targets is the final stage: it draws the guide line at once and every
+        // A holder with no targets is the final stage: it draws the guide line at once and the next
         // input ends the game.
         if(targets.Length == 0)
         {
@@ -67,6 +67,8 @@ public class TargetGoals : MonoBehaviour
     {
         theEnd?.Invoke(endingAngle, transform.up, type);
         Debug.Log("You Win!");
+        // The game is over: disabling fires OnDisable, so later keys do not end it again.
+        enabled = false;
     }
 
     private void Shoot(MovementType type)
@@ -81,7 +83,7 @@ public class TargetGoals : MonoBehaviour
         
         // Hitting the last target hands control to it: it inherits this rotation, gets its own
         // TargetGoals enabled and keeps turning in this shot's direction, or this holder's if the
-        // shot was straight.
+        // shot was not a turn.
         if (currentTarget == targets.Length - 1)
         {
             for(int i=0; i< lookAhead.Length; i++)
@@ -93,7 +95,7 @@ public class TargetGoals : MonoBehaviour
             targets[currentTarget].GetComponent<TargetGoals>().enabled = true;
             targets[currentTarget].GetComponent<TargetMovement>().enabled = true;
             targets[currentTarget].GetComponent<LineRenderer>().enabled = true;
-            targets[currentTarget].GetComponent<TargetMovement>().TurnOn(type == MovementType.Straight ? GetComponent<TargetMovement>().GetMoveType : type);
+            targets[currentTarget].GetComponent<TargetMovement>().TurnOn(type == MovementType.Straight || type == MovementType.Ending ? GetComponent<TargetMovement>().GetMoveType : type);
 
             HighlightTarget(Color.white);
             // Deactivating this object also fires OnDisable, so it stops receiving input.

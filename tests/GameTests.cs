@@ -33,6 +33,9 @@ public class GameTests
         Assert.True(second.GetComponent<TargetMovement>().enabled);
         Assert.Equal(MovementType.Left, second.GetComponent<TargetMovement>().GetMoveType);
         Assert.Equal(first.transform.eulerAngles, second.transform.eulerAngles);
+
+        Play("14 N 28 Space");
+        Assert.Equal(MovementType.Right, Program.holders[1].GetComponent<TargetMovement>().GetMoveType);
     }
 
     [Fact]
@@ -70,6 +73,9 @@ public class GameTests
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("Total Score: 1400", output);
         Assert.Contains("You Win!", output);
+
+        Play(ToFinalHolder + " 172 Space Space");
+        Assert.Equal("1400", Program.score.text);
     }
 
     [Fact]
@@ -95,6 +101,7 @@ public class GameTests
     [Theory]
     [InlineData("14 N 28 Z 14 X", "150")]
     [InlineData("14 N 28 N", "0")]
+    [InlineData("14 N 28 Space", "0")]
     public void WrongKindOfShotIsAMissThatResetsTheMultiplier(string input, string score)
     {
         Play(input);
@@ -124,6 +131,7 @@ public class GameTests
     [InlineData("15 N", "L")]
     [InlineData("14 N 28 Z 14 N", "E")]
     [InlineData("14 N 28 Z 15 N", "L")]
+    [InlineData("14 Z 28 Z", "E")]
     [InlineData(ToFinalHolder + " 172 Space", "E")]
     [InlineData(ToFinalHolder + " 173 Space", "L")]
     public void TimingShowsEarlyOrLateBySideAndTurn(string input, string timing)

@@ -155,11 +155,9 @@ public class ScoreCalculator : MonoBehaviour
 
     private void CalculateScore(Transform original, MovementType type, Transform target, bool isLast)
     {
-        var targetPosition = target.position;
-
         // Signed angle between the shooter's facing and the target direction; its sign feeds the
         // early/late display before it is made absolute for grading.
-        float angle = Vector2.SignedAngle(original.up, (targetPosition - original.position));
+        float angle = Vector2.SignedAngle(original.up, target.position - original.position);
         DisplayEarlyLate(angle);
         angle = Mathf.Abs(angle);
 
@@ -168,32 +166,32 @@ public class ScoreCalculator : MonoBehaviour
         if (isLast == false && type != MovementType.Straight)
         {
             currentMultiplier = 1;
-            ApplyHit(hitMiss, target.transform);
+            ApplyHit(hitMiss, target);
         }
         else if(isLast == true && (type == MovementType.Straight || type == MovementType.Ending))
         {
             currentMultiplier = 1;
-            ApplyHit(hitMiss, target.transform);
+            ApplyHit(hitMiss, target);
         }
         else
         {
             //Check if is straigt line or not
             if (angle < hitPerfect.minimumAngle)
             {
-                ApplyHit(hitPerfect, target.transform);
+                ApplyHit(hitPerfect, target);
             }
             else if (angle < hitGreat.minimumAngle)
             {
-                ApplyHit(hitGreat, target.transform);
+                ApplyHit(hitGreat, target);
             }
             else if (angle < hitGood.minimumAngle)
             {
-                ApplyHit(hitGood, target.transform);
+                ApplyHit(hitGood, target);
             }
             else
             {
                 currentMultiplier = 1;
-                ApplyHit(hitMiss, target.transform);
+                ApplyHit(hitMiss, target);
             }
         }
 

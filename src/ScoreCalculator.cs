@@ -67,9 +67,9 @@ public class ScoreCalculator : MonoBehaviour
         TargetGoals.theEnd -= CalculateEnding;
     }
 
-    private void CalculateEnding(Vector2 a, Vector2 b, MovementType type)
+    private void CalculateEnding(Vector2 endingDirection, Vector2 aimDirection, MovementType type)
     {
-        var angle = Vector2.SignedAngle(b, a);
+        var angle = Vector2.SignedAngle(aimDirection, endingDirection);
 
         DisplayEarlyLate(angle);
         angle = Mathf.Abs(angle);

@@ -14,7 +14,7 @@ public class TargetGoals : MonoBehaviour
     public static Action<Transform, MovementType, Transform, bool> calculateScore;
     public static Action<Vector2, Vector2, MovementType> theEnd;
 
-    private Vector2 endingAngle;
+    private Vector2 endingDirection;
 
     //Subscribe / Unsubscribe
     private void OnEnable()
@@ -49,7 +49,7 @@ public class TargetGoals : MonoBehaviour
     {
         // The guide direction is fixed at enable time; later rotation is measured against it in
         // DidEnding.
-        endingAngle = transform.up;
+        endingDirection = transform.up;
 
         // Requires at least one child to host the line renderer.
         var line = transform.GetChild(0).gameObject.AddComponent<LineRenderer>();
@@ -60,12 +60,12 @@ public class TargetGoals : MonoBehaviour
         line.startWidth = 0.1f;
 
         line.positionCount = 2;
-        line.SetPositions(new Vector3[] { transform.position, transform.position + (Vector3)endingAngle*100f });
+        line.SetPositions(new Vector3[] { transform.position, transform.position + (Vector3)endingDirection*100f });
     }
 
     private void DidEnding(MovementType type)
     {
-        theEnd?.Invoke(endingAngle, transform.up, type);
+        theEnd?.Invoke(endingDirection, transform.up, type);
         Debug.Log("You Win!");
         // The game is over: disabling fires OnDisable, so later keys do not end it again.
         enabled = false;

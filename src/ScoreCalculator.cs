@@ -102,39 +102,39 @@ public class ScoreCalculator : MonoBehaviour
 
     }
 
-    private void ApplyEnding(HitQuality type)
+    private void ApplyEnding(HitQuality quality)
     {
         // Ending scores use endingValue without the combo multiplier and do not touch the health
         // bar.
-        score += type.endingValue;
+        score += quality.endingValue;
         scoreTMP.text = score.ToString();
-        qualityText.text = type.qualityName;
+        qualityText.text = quality.qualityName;
 
         Debug.Log("Hey");
         showEnd?.Invoke();
     }
 
-    private void ApplyHit(HitQuality type)
+    private void ApplyHit(HitQuality quality)
     {
         // Points are scaled by the multiplier before it grows, and the score never drops below
         // zero; e.g. 100 at x2.5 adds 250.
-        score = Mathf.Max(score + Mathf.RoundToInt(type.scoreValue * currentMultiplier), 0);
+        score = Mathf.Max(score + Mathf.RoundToInt(quality.scoreValue * currentMultiplier), 0);
         scoreTMP.text = score.ToString();
 
         multiplierText.text = "x" + currentMultiplier.ToString();
-        qualityText.text = type.qualityName;
+        qualityText.text = quality.qualityName;
 
-        applyToHealthbar?.Invoke(type.applyToHealth);
+        applyToHealthbar?.Invoke(quality.applyToHealth);
 
         // The displayed multiplier is the one just applied; the increase takes effect on the next
         // hit, kept within 1..maxMultiplier.
-        currentMultiplier = Mathf.Clamp(currentMultiplier + type.multiplierIncreasePerHit, 1, maxMultiplier);
+        currentMultiplier = Mathf.Clamp(currentMultiplier + quality.multiplierIncreasePerHit, 1, maxMultiplier);
     }
 
-    private void ApplyHit(HitQuality type, Transform targetTransform)
+    private void ApplyHit(HitQuality quality, Transform targetTransform)
     {
         qualityText.transform.position = targetTransform.position + (Vector3)textOffset;
-        ApplyHit(type);
+        ApplyHit(quality);
     }
 
     private void DisplayEarlyLate(float angle)

@@ -153,11 +153,11 @@ public class ScoreCalculator : MonoBehaviour
         }
     }
 
-    private void CalculateScore(Transform original, MovementType type, Transform target, bool isLast)
+    private void CalculateScore(Transform shooter, MovementType type, Transform target, bool isLast)
     {
         // Signed angle between the shooter's facing and the target direction; its sign feeds the
         // early/late display before it is made absolute for grading.
-        float angle = Vector2.SignedAngle(original.up, target.position - original.position);
+        float angle = Vector2.SignedAngle(shooter.up, target.position - shooter.position);
         DisplayEarlyLate(angle);
         angle = Mathf.Abs(angle);
 
